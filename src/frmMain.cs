@@ -89,7 +89,7 @@ namespace HDWallS
                 else
                 {
                     frm.Dispose();
-                    GetSettings();
+                    return GetSettings();
                 }
             }
             // A stored folder that no longer exists is handled the same way as a missing setting.
@@ -105,7 +105,7 @@ namespace HDWallS
                 else
                 {
                     frm.Dispose();
-                    GetSettings();
+                    return GetSettings();
                 }
             }
             return true;
@@ -198,8 +198,8 @@ namespace HDWallS
                 else
                 {
                     frm.Dispose();
-                    GetSettings();
-                    DisplayThumbnails();
+                    if (GetSettings())
+                        DisplayThumbnails();
                 }
             }
 
@@ -332,8 +332,8 @@ namespace HDWallS
             if (f.ShowDialog() == DialogResult.OK)
             {
                 f.Dispose();
-                GetSettings();
-                DisplayThumbnails();
+                if (GetSettings())
+                    DisplayThumbnails();
             }
             else
             {
