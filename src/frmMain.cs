@@ -126,6 +126,8 @@ namespace HDWallS
             lblWait.Visible = true;
 
             this.Refresh();
+            // Under Mono the screen shows the refresh only once pending messages are handled.
+            Application.DoEvents();
 
             Process wceload = new Process();
             wceload.StartInfo.FileName = @"\Windows\wceload.exe";
