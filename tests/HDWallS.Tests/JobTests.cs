@@ -180,7 +180,7 @@ namespace HDWallS.Tests
                 Assert.Equal("Close", closeText);
                 Assert.Equal(4, Thumbs(main).Length);
 
-                WhenShown<frmOptions>(o => { o.Controls.Find("txtFolder", true)[0].Text = root; o.btnClose.PerformClick(); });
+                WhenShown<frmOptions>(o => { Find<TextBox>(o, "txtFolder").Text = root; o.btnClose.PerformClick(); });
                 options.PerformClick();
                 Assert.Equal(4, Thumbs(main).Length);
                 Assert.Equal(Path.Combine(root, "b"), Stored());
@@ -304,7 +304,7 @@ namespace HDWallS.Tests
 
         private static void Save(frmOptions options, string folder)
         {
-            options.Controls.Find("txtFolder", true)[0].Text = folder;
+            Find<TextBox>(options, "txtFolder").Text = folder;
             Find<Button>(options, "btnSave").PerformClick();
         }
 
