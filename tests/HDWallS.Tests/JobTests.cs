@@ -18,7 +18,7 @@ using Xunit;
 namespace HDWallS.Tests
 {
     /// <summary>
-    /// The jobs of shared/jobs.md, through frmMain as Program.Main starts it. Dialogs are answered
+    /// The program's jobs, through frmMain as Program.Main starts it. Dialogs are answered
     /// by a timer that runs inside their modal loop.
     /// </summary>
     public class JobTests : IDisposable
