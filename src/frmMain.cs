@@ -172,8 +172,11 @@ namespace HDWallS
             for (int i = pnlThumbs.Controls.Count - 1; i >= 0; i--)
             {
                 // Disposing a control removes it from the collection, so the loop runs backwards
-                // to keep the remaining indexes valid.
+                // to keep the remaining indexes valid. Its picture is a bitmap of its own, which
+                // the control does not dispose, so it is disposed here.
+                Image thumbImage = ((PictureBox)pnlThumbs.Controls[i]).Image;
                 pnlThumbs.Controls[i].Dispose();
+                thumbImage.Dispose();
             }
             if(thumbFiles.Length > 0)
             {
