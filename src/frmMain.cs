@@ -59,6 +59,7 @@ namespace HDWallS
         {
             frmAbout o = new frmAbout();
             o.ShowDialog();
+            o.Dispose();
         }
 
         /// <summary>
