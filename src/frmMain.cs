@@ -74,8 +74,11 @@ namespace HDWallS
             {
                 rk = Registry.LocalMachine;
                 rk = rk.OpenSubKey(@"Software\HDWallS", false);
-                StartupFolder = rk.GetValue("StartupFolder").ToString();
+                // The key is closed before the value is used, so a missing value (null) does not
+                // leave it open.
+                object value = rk.GetValue("StartupFolder");
                 rk.Close();
+                StartupFolder = value.ToString();
             }
             catch
             {
